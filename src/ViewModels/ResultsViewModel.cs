@@ -6,7 +6,7 @@ using Magellan.Searching;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Models;
 using Models.Profile;
 using Models.ResultsColumns;

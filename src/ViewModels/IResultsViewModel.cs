@@ -6,7 +6,7 @@ namespace Results.ViewModels
     /// <summary>
     /// Interfejs dla ViewModel widoku wyników
     /// </summary>
-    public interface IResultsViewModel2 : IViewModel
+    public interface IResultsViewModel : IViewModel
     {
         /// <summary>
         /// The results model that views bind to.
