@@ -1,0 +1,78 @@
+using GARRALIN.DataInsight.Database.Edx.Contracts;
+using Models.Timeseries;
+using Results.Filters;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using Xunit;
+
+namespace Results.Tests
+{
+    public class ResultsFilterTests
+    {
+        private readonly ResultsFilter _filter = new ResultsFilter();
+
+        internal static ObservableCollection<ITimeseriesModel> Series()
+        {
+            return new ObservableCollection<ITimeseriesModel>
+            {
+                new TimeseriesModel(1, "GDP", "GDPW", "Gross domestic product", 2, 1, false, MnemonicPreference.DR),
+                new TimeseriesModel(2, "CPI", "CPIW", "Consumer prices", 1, 2, false, MnemonicPreference.DR),
+                new TimeseriesModel(3, "GDPN", "GDPNW", "Nominal domestic product", 2, 2, false, MnemonicPreference.DR),
+                new TimeseriesModel(4, "OLD", "OLDW", "Old real output", 1, 1, true, MnemonicPreference.DR)
+            };
+        }
+
+        private ulong[] Visible()
+        {
+            return _filter.CreateSublistOfvisibleTimeseries(Series()).Select(s => s.SeriesId).ToArray();
+        }
+
+        [Fact]
+        public void BothBoxesOfAPairOffOrOnKeepEveryCodeAndOneKeepsItsCode()
+        {
+            _filter.SetFilters(false, false, false, false, true);
+            Assert.Equal(new ulong[] { 1, 2, 3, 4 }, Visible());
+            _filter.SetFilters(false, false, true, true, true);
+            Assert.Equal(new ulong[] { 1, 2, 3, 4 }, Visible());
+            _filter.SetFilters(false, false, false, true, true);
+            Assert.Equal(new ulong[] { 2, 4 }, Visible());
+            _filter.SetFilters(true, false, false, false, true);
+            Assert.Equal(new ulong[] { 1, 4 }, Visible());
+        }
+
+        [Fact]
+        public void PairsAndDiscontinuedRestrictTogether()
+        {
+            _filter.SetFilters(true, false, false, true, false);
+            Assert.Empty(Visible());
+            _filter.SetFilters(true, false, false, true, true);
+            Assert.Equal(new ulong[] { 4 }, Visible());
+        }
+
+        [Fact]
+        public void AnEmptyOrNullIdSetRestrictsNothingAndAFullOneKeepsItsIds()
+        {
+            _filter.SetFilters(false, false, false, false, true);
+            _filter.seriesIds = new SortedSet<ulong> { 3, 1 };
+            Assert.Equal(new ulong[] { 1, 3 }, Visible());
+            _filter.ResetSearchInResults();
+            Assert.Empty(_filter.seriesIds);
+            Assert.Equal(4, Visible().Length);
+            _filter.seriesIds = null;
+            _filter.ResetSearchInResults();
+            Assert.Equal(4, Visible().Length);
+        }
+
+        [Fact]
+        public void TheSublistIsNewAndKeepsTheSourceWhole()
+        {
+            var series = Series();
+            _filter.SetFilters(false, false, false, false, false);
+            var sublist = _filter.CreateSublistOfvisibleTimeseries(series);
+            Assert.NotSame(series, sublist);
+            Assert.Equal(3, sublist.Count);
+            Assert.Equal(4, series.Count);
+        }
+    }
+}
