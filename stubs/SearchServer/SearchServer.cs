@@ -1,5 +1,5 @@
-// Stand-in for the search server behind IMagellanSearchService: it searches the series it was
-// created with instead of the server's database.
+// Stand-in for the search server behind the search service interface: it searches the series it
+// was created with instead of the server's database.
 using Magellan.Searching;
 using Models.Timeseries;
 using System;
