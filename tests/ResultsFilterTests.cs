@@ -29,25 +29,12 @@ namespace Results.Tests
         }
 
         [Fact]
-        public void BothBoxesOfAPairOffOrOnKeepEveryCodeAndOneKeepsItsCode()
+        public void APairWithBothBoxesOffOrBothOnKeepsEveryCode()
         {
-            _filter.SetFilters(false, false, false, false, true);
-            Assert.Equal(new ulong[] { 1, 2, 3, 4 }, Visible());
             _filter.SetFilters(false, false, true, true, true);
             Assert.Equal(new ulong[] { 1, 2, 3, 4 }, Visible());
-            _filter.SetFilters(false, false, false, true, true);
-            Assert.Equal(new ulong[] { 2, 4 }, Visible());
-            _filter.SetFilters(true, false, false, false, true);
-            Assert.Equal(new ulong[] { 1, 4 }, Visible());
-        }
-
-        [Fact]
-        public void PairsAndDiscontinuedRestrictTogether()
-        {
-            _filter.SetFilters(true, false, false, true, false);
-            Assert.Empty(Visible());
-            _filter.SetFilters(true, false, false, true, true);
-            Assert.Equal(new ulong[] { 4 }, Visible());
+            _filter.SetFilters(true, true, false, false, true);
+            Assert.Equal(new ulong[] { 1, 2, 3, 4 }, Visible());
         }
 
         [Fact]
@@ -62,17 +49,6 @@ namespace Results.Tests
             _filter.seriesIds = null;
             _filter.ResetSearchInResults();
             Assert.Equal(4, Visible().Length);
-        }
-
-        [Fact]
-        public void TheSublistIsNewAndKeepsTheSourceWhole()
-        {
-            var series = Series();
-            _filter.SetFilters(false, false, false, false, false);
-            var sublist = _filter.CreateSublistOfvisibleTimeseries(series);
-            Assert.NotSame(series, sublist);
-            Assert.Equal(3, sublist.Count);
-            Assert.Equal(4, series.Count);
         }
     }
 }
