@@ -46,6 +46,7 @@ namespace Models
         private bool _sa;
         private bool _nsa;
         private bool _discontinued = true;
+        private static readonly string[] _filterPopertyNames = { "Real", "Nominal", "SA", "NSA", "Discontinued" };
 
         public ResultsModel(IEnumerable<ITimeseriesModel> series)
         {
@@ -68,7 +69,7 @@ namespace Models
 
         public string[] FilterPopertyNames
         {
-            get { return new[] { "Real", "Nominal", "SA", "NSA", "Discontinued" }; }
+            get { return _filterPopertyNames; }
         }
 
         /// <summary>
