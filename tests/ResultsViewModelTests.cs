@@ -13,6 +13,7 @@ using Results.ViewModels;
 using search_results;
 using Stubs;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
@@ -37,8 +38,17 @@ namespace Results.Tests
         }
     }
 
+    internal class FailingSearchService : IMagellanSearchService
+    {
+        public SortedSet<ulong> SearchInResults(IEnumerable<ulong> seriesIds, string keyword)
+        {
+            throw new InvalidOperationException("The search server is down.");
+        }
+    }
+
     public class ResultsViewModelTests
     {
+        private readonly IUnityContainer _container = new UnityContainer();
         private readonly ResultsViewDouble _view = new ResultsViewDouble();
         private readonly IEventAggregator _events = new EventAggregator();
         private readonly IUserProfileModel _profile = new UserProfileModel();
@@ -48,19 +58,18 @@ namespace Results.Tests
 
         public ResultsViewModelTests()
         {
-            var container = new UnityContainer();
             // What the host hands the module.
-            container.RegisterInstance(_events);
-            container.RegisterInstance(_profile);
-            container.RegisterInstance<IColumnsVisibility>(new ColumnsVisibility());
-            container.RegisterInstance<IMagellanSearchService>(new SearchServer(_series));
+            _container.RegisterInstance(_events);
+            _container.RegisterInstance(_profile);
+            _container.RegisterInstance<IColumnsVisibility>(new ColumnsVisibility());
+            _container.RegisterInstance<IMagellanSearchService>(new SearchServer(_series));
             // ResultsModule.Initialize's registrations, with the double for the view.
-            container.RegisterType<IResultsFilter, ResultsFilter>();
-            container.RegisterInstance<IResultsView>(_view);
-            container.RegisterType<IResultsViewModel, ResultsViewModel>(new ContainerControlledLifetimeManager());
-            container.RegisterType<ITimeSeriesToEViewsExporter, TimeSeriesToEViewsExporter>();
-            container.RegisterType<IEdxContextSetter, EdxContextSetter>();
-            _viewModel = (ResultsViewModel)container.Resolve<IResultsViewModel>();
+            _container.RegisterType<IResultsFilter, ResultsFilter>();
+            _container.RegisterInstance<IResultsView>(_view);
+            _container.RegisterType<IResultsViewModel, ResultsViewModel>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<ITimeSeriesToEViewsExporter, TimeSeriesToEViewsExporter>();
+            _container.RegisterType<IEdxContextSetter, EdxContextSetter>();
+            _viewModel = (ResultsViewModel)_container.Resolve<IResultsViewModel>();
             _results = new ResultsModel(_series);
             _viewModel.Results = _results;
         }
@@ -164,6 +173,16 @@ namespace Results.Tests
             Assert.True(said);
             Assert.Equal(new ulong[] { 1, 2, 3, 4 }, Shown());
             Assert.True(_viewModel.SearchInResultsCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public async Task AFailedSearchKeepsTheLastResultAndDoesNotRecordItsKeyword()
+        {
+            await Search("DOMESTIC");
+            _container.RegisterInstance<IMagellanSearchService>(new FailingSearchService());
+            await Search("prices");
+            Assert.Equal(new ulong[] { 1, 3 }, Shown());
+            Assert.Equal("DOMESTIC", _results.SearchedKeyword);
         }
 
         [Fact]

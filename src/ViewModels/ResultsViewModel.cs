@@ -247,9 +247,14 @@ namespace Results.ViewModels
                 };
                 backgroundWorkerKw.RunWorkerCompleted += (s, e) =>
                 {
+                    // A failed search leaves the list and the id set of the last search as they were.
                     // Only a non-empty id set changes the shown list. Recording SearchedKeyword
                     // then disables the command for the same keyword.
-                    if (AnyResultsReturned(_filter.seriesIds))
+                    if (e.Error != null)
+                    {
+                        Log.Error("Search within results failed", e.Error);
+                    }
+                    else if (AnyResultsReturned(_filter.seriesIds))
                     {
                         Results.SearchedKeyword = searchParams.Keyword;
                         Results.ClearSelection();
