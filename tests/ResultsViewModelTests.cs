@@ -4,6 +4,7 @@ using Magellan;
 using Magellan.EViews;
 using Magellan.Searching;
 using Microsoft.Practices.Prism.Events;
+using Microsoft.Practices.Prism.Regions;
 using Models;
 using Models.Profile;
 using Models.ResultsColumns;
@@ -246,6 +247,12 @@ namespace Results.Tests
             _events.GetEvent<BackToSearchEvent>().Subscribe(b => back = b);
             _viewModel.BackToSearchCommand.Execute(null);
             Assert.True(back);
+        }
+
+        [Fact]
+        public void NavigatingToTheResultsShowsNoMessage()
+        {
+            _viewModel.OnNavigatedTo(new NavigationContext());
         }
 
         [Fact]

@@ -19,7 +19,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
-using System.Windows;
 
 namespace Results.ViewModels
 {
@@ -335,7 +334,7 @@ namespace Results.ViewModels
 
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
-            MessageBox.Show("OnNavigatedTo ResultsViewModel - load data");
+            Log.Debug("OnNavigatedTo ResultsViewModel - load data");
         }
 
         public bool IsNavigationTarget(NavigationContext navigationContext)
