@@ -311,7 +311,7 @@ namespace Results.ViewModels
         protected ObservableCollection<ITimeseriesModel> CreateSublistOfTimeseriesIfIdOnList(ObservableCollection<ITimeseriesModel> series, IResultsFilter fltr)
         {
             ObservableCollection<ITimeseriesModel> sublist = new ObservableCollection<ITimeseriesModel>();
-            series.TakeWhile(fltr.Visible).ToList().ForEach(sublist.Add);
+            series.Where(fltr.Visible).ToList().ForEach(sublist.Add);
             return sublist;
         }
 
