@@ -187,6 +187,16 @@ namespace Results.Tests
         }
 
         [Fact]
+        public async Task ANewResultIsFilteredWithoutTheLastSearchWithinResults()
+        {
+            await Search("DOMESTIC");
+            var next = new ResultsModel(ResultsFilterTests.Series());
+            _viewModel.Results = next;
+            next.Discontinued = false;
+            Assert.Equal(new ulong[] { 1, 2, 3 }, next.Series.Select(s => s.SeriesId));
+        }
+
+        [Fact]
         public async Task ClearSearchShowsTheWholeResultWithTheFiltersKept()
         {
             _results.Discontinued = false;

@@ -136,8 +136,10 @@ namespace Results.ViewModels
             set
             {
                 // Order matters. The backup is taken from the new Series before any filtering
-                // replaces Results.Series, and the first series is selected only after that.
+                // replaces Results.Series, and the first series is selected only after that. A new
+                // result starts with no search within results.
                 _results = value;
+                _filter.ResetSearchInResults();
                 _view.ClearSorting();
                 SaveOriginalResults();
                 SelectFirstSeries();
