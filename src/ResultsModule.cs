@@ -20,9 +20,9 @@ namespace Results
     public class ResultsModule:IModule
     {
 
-        public ResultsModule(IUnityContainer containter, IRegionManager regionManager)
+        public ResultsModule(IUnityContainer container, IRegionManager regionManager)
         {
-            _container = containter;
+            _container = container;
             _regionManager = regionManager;
         }
         public void Initialize()
