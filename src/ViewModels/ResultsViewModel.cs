@@ -145,7 +145,7 @@ namespace Results.ViewModels
                 SelectFirstSeries();
 
                 // From here on, changes to filter properties on the model rebuild the shown list.
-                this.Results.PropertyChanged += ResultsViewViewModel_PropertyChanged;
+                this.Results.PropertyChanged += Results_PropertyChanged;
                 OnPropertyChanged("Results");
             }
         }
@@ -209,7 +209,7 @@ namespace Results.ViewModels
             _eventAggregator.GetEvent<BackToSearchEvent>().Publish(true);
         }
 
-        private void ResultsViewViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void Results_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Any filter property pushes all five flags to the filter and rebuilds the list from
             // the backup.
